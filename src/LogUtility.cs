@@ -23,7 +23,8 @@ namespace IXROTIX.CommonComponent
         /// </summary>
         public static void LogMessage(string source, string message, LogLevel level)
         {
-            WriteEntry(DateTime.Now + " [" + level + "] " + source + " : " + message);
+            //Append one entry to the Log file
+            File.AppendAllText(ConfigurationSettings.AppSettings.Get("LogFile"), DateTime.Now + " [" + level + "] " + source + " : " + message + Environment.NewLine);
         }
 
         /// <summary>
@@ -31,13 +32,7 @@ namespace IXROTIX.CommonComponent
         /// </summary>
         public static void LogException(string source, string message, LogLevel level, Exception exception, object data)
         {
-            WriteEntry(DateTime.Now + " [" + level + "] " + source + " : " + message + Environment.NewLine + exception);
-        }
-
-        //Append one entry to the Log file
-        private static void WriteEntry(string entry)
-        {
-            File.AppendAllText(ConfigurationSettings.AppSettings.Get("LogFile"), entry + Environment.NewLine);
+            LogMessage(source, message + Environment.NewLine + exception, level);
         }
     }
 }
