@@ -25,14 +25,15 @@ class Program
         string path = new CommunicationCommon().ArraySort(listing,
             (CommunicationCommon.SortType)Enum.Parse(typeof(CommunicationCommon.SortType), args[4]),
             (CommunicationCommon.SortOrder)Enum.Parse(typeof(CommunicationCommon.SortOrder), args[5]), true);
+        string name = Path.GetFileName(path);
 
         EMailComponent mail = new EMailComponent();
         mail.MailServer = args[0];
         mail.MailFrom = args[1];
         mail.MailTo = args[2];
-        mail.MailSubject = "File " + Path.GetFileName(path);
+        mail.MailSubject = "File " + name;
         mail.MailBody = "File picked by " + args[4] + " " + args[5] + ": " + path;
-        mail.FileName = new[] { Path.GetFileName(path) };
+        mail.FileName = new[] { name };
         mail.AttachmentContent = new[] { File.ReadAllBytes(path) };
 
         CommunicationOutput output = mail.SendEMail();

@@ -2,6 +2,7 @@ using System;
 using System.Configuration;
 using System.Diagnostics;
 using System.IO;
+using System.Net.Configuration;
 using System.Net.Mail;
 using System.Net.Sockets;
 using System.Text;
@@ -16,7 +17,7 @@ public class EMailComponentTests : IDisposable
     static readonly string AttachmentPath = ConfigurationManager.AppSettings["AttachmentPath"];
     static readonly string LogFile = ConfigurationManager.AppSettings["LogFile"];
     static readonly string Mailbox = Path.Combine(Path.GetDirectoryName(LogFile), "mailbox");
-    const int Port = 2526;
+    static readonly int Port = ((SmtpSection)ConfigurationManager.GetSection("system.net/mailSettings/smtp")).Network.Port;
 
     Process server;
 
