@@ -291,7 +291,17 @@ namespace WPT_CommunicationComponent
             }
             finally
             {
-                //Destroying Instances
+                //Destroying Instances; disposing the attachments closes their files, which not
+                //every runtime's MailMessage.Dispose does
+                if (msgMail != null)
+                {
+                    msgMail.Attachments.Dispose();
+                    msgMail.Dispose();
+                }
+                if (smtpMail != null)
+                {
+                    smtpMail.Dispose();
+                }
                 msgMail = null;
                 smtpMail = null;
 
@@ -377,7 +387,7 @@ namespace WPT_CommunicationComponent
         private bool IsEmail(string inputEmail)
         {
             //Declaring a Regular Expression for Email ID
-            string strRegex = @"^([a-zA-Z0-9_\-\.]+)@((\[[0-9]{1,3}" + @"\.[0-9]{1,3}\.[0-9]{1,3}\.)|(([a-zA-Z0-9\-]+\.)+))" + @"([a-zA-Z]{2,4}|[0-9]{1,3})(\]?)$";
+            string strRegex = @"^([a-zA-Z0-9_\-\.]+)@((\[[0-9]{1,3}" + @"\.[0-9]{1,3}\.[0-9]{1,3}\.)|(([a-zA-Z0-9\-]+\.)+))" + @"([a-zA-Z]{2,}|[0-9]{1,3})(\]?)$";
 
             //Instantiating the Regex class with the Expression
             Regex objRegex = new Regex(strRegex);
@@ -386,7 +396,7 @@ namespace WPT_CommunicationComponent
             if (objRegex.IsMatch(inputEmail)) 
             { 
                 // The pattern accepts one address only: a local part of letters, digits, "_", "-"
-                // or "."; then either dotted labels ending in a 2 to 4 letter suffix, or a
+                // or "."; then either dotted labels ending in a suffix of 2 or more letters, or a
                 // bracketed dotted IP form.
                 return true; 
             }

@@ -72,6 +72,14 @@ public class EMailComponentTests : IDisposable
         return Directory.Exists(received) ? Directory.GetFiles(received) : new string[0];
     }
 
+    // The files this process holds open, one "fd -> path" line each.
+    static string OpenFiles()
+    {
+        Process ls = Process.Start(new ProcessStartInfo("ls", "-l /proc/" + Process.GetCurrentProcess().Id + "/fd")
+            { UseShellExecute = false, RedirectStandardOutput = true });
+        return ls.StandardOutput.ReadToEnd();
+    }
+
     [Fact]
     public void SendEMailDeliversMailWithAttachments()
     {
@@ -94,6 +102,7 @@ public class EMailComponentTests : IDisposable
             Assert.Contains(text, stored);
         }
         Assert.Empty(Directory.GetFileSystemEntries(AttachmentPath));
+        Assert.DoesNotContain(AttachmentPath, OpenFiles());
         Assert.Contains(CommunicationCommon.EMAIL_SEND_004, File.ReadAllText(LogFile));
     }
 
