@@ -255,13 +255,13 @@ namespace WPT_CommunicationComponent
             DateTime dtTemp = System.DateTime.Now;
 
 
-            if (Index == 0)
+            if (SortingType == SortType.FileName)
             {
                 // Row 0 seeds the running best, so an array with no rows throws here, before the
                 // bounds check below.
                 strTemp = arrData[0, Index];
             }
-            else if (Index == 1)
+            else if (SortingType == SortType.FileSize)
             {
                 // Size and date text is converted for each comparison, so a value that does not
                 // parse throws FormatException to the caller.
